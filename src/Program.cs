@@ -73,7 +73,7 @@ namespace QuavoVel
             // The configuration file is looked up beside the executable, not in the current
             // working directory, so the tool can be started from anywhere.
             var directory = new FileInfo(Assembly.GetEntryAssembly().Location).Directory.ToString();
-            configurationPath = directory + @"\EPBatchFacility.xml";
+            configurationPath = Path.Combine(directory, "EPBatchFacility.xml");
         }
 
         /// <summary>
