@@ -34,7 +34,7 @@ namespace QuavoVel
                 try
                 {
                     var truncateJIErrors = new TruncateJIErrors(args);
-                    result = truncateJIErrors.GetCount();
+                    result = truncateJIErrors.Truncate();
                 }
                 catch (Exception e)
                 {
@@ -80,7 +80,7 @@ namespace QuavoVel
         /// Truncates the error table and returns the result code.
         /// </summary>
         /// <returns></returns>
-        private int GetCount()
+        private int Truncate()
         {
             var result = (int) ReturnCode.CANNOT_TRUNCATE;
 
